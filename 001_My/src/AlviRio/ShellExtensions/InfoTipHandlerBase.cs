@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using AlviRio.ShellExtensions.ComDefs;
+using Microsoft.Win32;
 
 namespace AlviRio.ShellExtensions
 {
@@ -11,6 +12,11 @@ namespace AlviRio.ShellExtensions
     /// </summary>
     public abstract class InfoTipHandlerBase : IPersistFile, IQueryInfo
     {
+        /// <summary>
+        /// Under HKCR\&lt;ext&gt;, the key whose default value names the info tip handler's CLSID.
+        /// </summary>
+        public const string InfoTipKey = @"shellex\{00021500-0000-0000-C000-000000000046}";
+
         /// <summary>
         /// The path of the file that the shell loaded.
         /// </summary>
@@ -65,6 +71,40 @@ namespace AlviRio.ShellExtensions
         {
             pdwFlags = 0;
             return 0; // S_OK
+        }
+
+        #endregion
+
+        #region COM Registration
+
+        // regasm calls these for each COM class: they register the class as the info tip handler
+        // of each extension in its ExtensionFileTypes attribute.
+
+        [ComRegisterFunction]
+        public static void RegisterInfoTipHandler(Type t)
+        {
+            string clsid = "{" + ((GuidAttribute)Attribute.GetCustomAttribute(t, typeof(GuidAttribute))).Value + "}";
+            foreach (string ext in ExtensionsOf(t))
+            {
+                using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(ext + "\\" + InfoTipKey))
+                {
+                    key.SetValue("", clsid);
+                }
+            }
+        }
+
+        [ComUnregisterFunction]
+        public static void UnregisterInfoTipHandler(Type t)
+        {
+            foreach (string ext in ExtensionsOf(t))
+            {
+                Registry.ClassesRoot.DeleteSubKey(ext + "\\" + InfoTipKey, false);
+            }
+        }
+
+        private static string[] ExtensionsOf(Type t)
+        {
+            return ((ExtensionFileTypesAttribute)Attribute.GetCustomAttribute(t, typeof(ExtensionFileTypesAttribute))).Extensions;
         }
 
         #endregion
