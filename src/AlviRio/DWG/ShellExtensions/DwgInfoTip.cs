@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using AlviRio.ShellExtensions;
 using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
 
 namespace AlviRio.DWG.ShellExtensions
 {
@@ -59,11 +58,76 @@ namespace AlviRio.DWG.ShellExtensions
                 // A file shorter than six bytes leaves the rest of the buffer as zero; the
                 // resulting tag matches no known version and falls through to the unknown branch.
                 fs.Read(byHeader, 0, 6); // File Header, should be AC10xx  (6 bytes, char)
-                string strHeader = Conversions.ToString(Strings.Chr(byHeader[0])) + Conversions.ToString(Strings.Chr(byHeader[1])) + Conversions.ToString(Strings.Chr(byHeader[2])) + Conversions.ToString(Strings.Chr(byHeader[3])) + Conversions.ToString(Strings.Chr(byHeader[4])) + Conversions.ToString(Strings.Chr(byHeader[5]));
+                string strHeader = new string(new[] { Strings.Chr(byHeader[0]), Strings.Chr(byHeader[1]), Strings.Chr(byHeader[2]), Strings.Chr(byHeader[3]), Strings.Chr(byHeader[4]), Strings.Chr(byHeader[5]) });
                 // The six ASCII characters at the start of the file select the version label. Any
                 // tag not listed yields "Unknown file format" and leaves the flag false, so such
                 // files still get a size and date line.
-                string strVersionFormat, strHeaderSection = strHeader; if ((strHeaderSection ?? "") == "AC1027") { strVersionFormat = "DWG 2013 file format"; bIsMainStream = true; } else if ((strHeaderSection ?? "") == "AC1024") { strVersionFormat = "DWG 2010 file format"; bIsMainStream = true; } else if ((strHeaderSection ?? "") == "AC701a" || (strHeaderSection ?? "") == "AC1021") { strVersionFormat = "DWG 2007 file format"; bIsMainStream = true; } else if ((strHeaderSection ?? "") == "AC401h" || (strHeaderSection ?? "") == "AC402b" || (strHeaderSection ?? "") == "AC1016" || (strHeaderSection ?? "") == "AC1018") { strVersionFormat = "DWG 2004 file format"; bIsMainStream = false; } else if ((strHeaderSection ?? "") == "AC1015") { strVersionFormat = "DWG 2000 file format"; bIsMainStream = false; } else if ((strHeaderSection ?? "") == "AC1013" || (strHeaderSection ?? "") == "AC1014") { strVersionFormat = "DWG 14 file format"; bIsMainStream = false; } else if ((strHeaderSection ?? "") == "AC1010" || (strHeaderSection ?? "") == "AC1011" || (strHeaderSection ?? "") == "AC1012") { strVersionFormat = "DWG 13 file format"; bIsMainStream = false; } else if ((strHeaderSection ?? "") == "AC1007" || (strHeaderSection ?? "") == "AC1008" || (strHeaderSection ?? "") == "AC1009") { strVersionFormat = "DWG 11/12 file format"; bIsMainStream = false; } else if ((strHeaderSection ?? "") == "AC1005" || (strHeaderSection ?? "") == "AC1006") { strVersionFormat = "DWG 10 file format"; bIsMainStream = false; } else if ((strHeaderSection ?? "") == "AC1004") { strVersionFormat = "DWG 9 file format"; bIsMainStream = false; } else if ((strHeaderSection ?? "") == "AC1003") { strVersionFormat = "DWG 2.6 file format"; bIsMainStream = false; } else if ((strHeaderSection ?? "") == "AC1001" || (strHeaderSection ?? "") == "AC1002") { strVersionFormat = "DWG 2.5 file format"; bIsMainStream = false; } else { strVersionFormat = "Unknown file format"; }
+                string strVersionFormat;
+                switch (strHeader)
+                {
+                    case "AC1027":
+                        strVersionFormat = "DWG 2013 file format";
+                        bIsMainStream = true;
+                        break;
+                    case "AC1024":
+                        strVersionFormat = "DWG 2010 file format";
+                        bIsMainStream = true;
+                        break;
+                    case "AC701a":
+                    case "AC1021":
+                        strVersionFormat = "DWG 2007 file format";
+                        bIsMainStream = true;
+                        break;
+                    case "AC401h":
+                    case "AC402b":
+                    case "AC1016":
+                    case "AC1018":
+                        strVersionFormat = "DWG 2004 file format";
+                        bIsMainStream = false;
+                        break;
+                    case "AC1015":
+                        strVersionFormat = "DWG 2000 file format";
+                        bIsMainStream = false;
+                        break;
+                    case "AC1013":
+                    case "AC1014":
+                        strVersionFormat = "DWG 14 file format";
+                        bIsMainStream = false;
+                        break;
+                    case "AC1010":
+                    case "AC1011":
+                    case "AC1012":
+                        strVersionFormat = "DWG 13 file format";
+                        bIsMainStream = false;
+                        break;
+                    case "AC1007":
+                    case "AC1008":
+                    case "AC1009":
+                        strVersionFormat = "DWG 11/12 file format";
+                        bIsMainStream = false;
+                        break;
+                    case "AC1005":
+                    case "AC1006":
+                        strVersionFormat = "DWG 10 file format";
+                        bIsMainStream = false;
+                        break;
+                    case "AC1004":
+                        strVersionFormat = "DWG 9 file format";
+                        bIsMainStream = false;
+                        break;
+                    case "AC1003":
+                        strVersionFormat = "DWG 2.6 file format";
+                        bIsMainStream = false;
+                        break;
+                    case "AC1001":
+                    case "AC1002":
+                        strVersionFormat = "DWG 2.5 file format";
+                        bIsMainStream = false;
+                        break;
+                    default:
+                        strVersionFormat = "Unknown file format";
+                        break;
+                }
                 if ((strVersionFormat ?? "") != "")
                 {
                     sb.AppendLine(strVersionFormat);
