@@ -38,7 +38,7 @@ namespace AlviRio.DWG.ShellExtensions
 
         #endregion
 
-        #region Avalilable Methods
+        #region Available Methods
 
         // The OnGetInfoTip method returns a string containing the complete info tip text.
 
@@ -128,7 +128,7 @@ namespace AlviRio.DWG.ShellExtensions
                         strVersionFormat = "Unknown file format";
                         break;
                 }
-                if ((strVersionFormat ?? "") != "")
+                if (!string.IsNullOrEmpty(strVersionFormat))
                 {
                     sb.AppendLine(strVersionFormat);
                 }
@@ -154,16 +154,15 @@ namespace AlviRio.DWG.ShellExtensions
                     // count, not a byte count; the string itself is UTF-16, so it spans count * 2
                     // bytes, e.g. bytes 05 00 give 5 characters and 10 bytes.
                     nSectionOffset = Convert.ToInt32(sHeaderOffset[1].ToString("x2") + sHeaderOffset[0].ToString("x2"), 16);
-                    // Length is count * 2 bytes, written as "- 1 + 1" because it was an upper
-                    // bound. A count of zero gives an empty array, and the title then comes back
-                    // empty and is not shown.
-                    byte[] sHeader = new byte[nSectionOffset * 2 - 1 + 1]; // header text
+                    // Length is count * 2 bytes. A count of zero gives an empty array, and the
+                    // title then comes back empty and is not shown.
+                    byte[] sHeader = new byte[nSectionOffset * 2]; // header text
                     // Read may return fewer bytes than asked near end of file; the rest of the
                     // buffer stays zero and those characters are dropped by ConvByteArrayToStr.
                     fs.Read(sHeader, 0, nSectionOffset * 2);
                     string strTitle = ConvByteArrayToStr(sHeader);
 
-                    if ((strTitle ?? "") != "")
+                    if (!string.IsNullOrEmpty(strTitle))
                     {
                         sb.AppendLine("Title: " + strTitle);
                     }
@@ -277,7 +276,7 @@ namespace AlviRio.DWG.ShellExtensions
                 sb.AppendLine("Date modified: " + System.IO.File.GetLastWriteTime(Filename).ToString());
             }
             // If something goes wrong, all we do is display an arbitrary line of text
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Any failure, including a missing or locked file or a bad offset, replaces the
                 // remaining lines with this one; lines already added stay in the tip.
@@ -293,7 +292,7 @@ namespace AlviRio.DWG.ShellExtensions
                     fs.Close();
                 }
                 // Do Nothing 
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
             }
@@ -301,7 +300,7 @@ namespace AlviRio.DWG.ShellExtensions
             return sb.ToString();
         }
 
-        #endregion  // Avalilable Methods
+        #endregion  // Available Methods
 
         #region Private Methods/Properties
 
@@ -315,8 +314,7 @@ namespace AlviRio.DWG.ShellExtensions
             char chrTemp;
             string strTemp = "";
             int I;
-            var loopTo = byteArray.Length - 1;
-            for (I = 0; I <= loopTo; I += 2)
+            for (I = 0; I < byteArray.Length; I += 2)
             {
                 // The high byte comes first in the hex string, e.g. bytes 41 00 give "0041", which
                 // is 'A'.
